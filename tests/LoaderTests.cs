@@ -1,0 +1,59 @@
+using System;
+using System.IO;
+using MediaCoreWapper;
+using Xunit;
+
+namespace Tests
+{
+    public class LoaderTests
+    {
+        [Fact]
+        public void WrapperWithoutMediaCoreThrowsNamingThePathTried()
+        {
+            // A fresh domain has its own LibraryLoader, so this load is not the one other tests made.
+            AppDomain domain = AppDomain.CreateDomain("empty", null, AppDomain.CurrentDomain.SetupInformation);
+            try
+            {
+                domain.DoCallBack(CreatePlayerInEmptyFolder);
+                Assert.Contains(@"\MediaCore.dll", (string)domain.GetData("message"));
+                Assert.Contains((string)domain.GetData("folder"), (string)domain.GetData("message"));
+            }
+            finally
+            {
+                AppDomain.Unload(domain);
+            }
+        }
+
+        static void CreatePlayerInEmptyFolder()
+        {
+            string back = Environment.CurrentDirectory;
+            string folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
+            Directory.CreateDirectory(folder);
+            Environment.CurrentDirectory = folder;
+            AppDomain.CurrentDomain.SetData("folder", folder);
+            try
+            {
+                new PlayerWapper();
+            }
+            catch (Exception e)
+            {
+                AppDomain.CurrentDomain.SetData("message", e.Message);
+            }
+            finally
+            {
+                Environment.CurrentDirectory = back;
+                Directory.Delete(folder);
+            }
+        }
+
+        [Fact]
+        public void CallingAnExportTheLibraryLacksThrowsNamingIt()
+        {
+            Media.Video();
+            var functions = new PlusFunction();
+            functions.LoadDll(LibraryLoader.GetModule());
+            var e = Assert.Throws<Exception>(() => functions.LoadFun("Player_Rewind", new[] { typeof(IntPtr) }, new[] { ModePass.ByValue }, typeof(uint)));
+            Assert.Contains("Player_Rewind", e.Message);
+        }
+    }
+}
