@@ -118,6 +118,9 @@ static unsigned char *grab_frame(const media_t *m, ulong ms, int fast, uint widt
 {
     if (m->path == NULL || !m->has_video)
         return NULL;
+    ulong frame = 1000ULL * m->fps_den / m->fps_num;
+    if (ms + frame > m->duration) /* the last frame starts one frame before the end */
+        ms = m->duration > frame ? m->duration - frame : 0;
     width = width ? width : m->width;
     height = height ? height : m->height;
     char at[32], scale[64];

@@ -45,7 +45,7 @@ namespace Tests
 
         public static string Size(string file)
         {
-            return Probe("stream=width,height", "-select_streams v:0", file).Replace('\n', 'x');
+            return Probe("stream=width,height", "-select_streams v:0", file).Replace(',', 'x');
         }
 
         public static bool HasAudio(string file)
