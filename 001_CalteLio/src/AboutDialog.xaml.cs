@@ -1,9 +1,8 @@
 using System;
 using System.Windows;
 using System.Windows.Media.Animation;
-using CalteLio.App;
 using CalteLio.Manager;
-using MessageBox=CalteLio.Manager.MessageBoxEx;
+using MessageBox=CalteLio.MessageBoxDialog;
 
 namespace CalteLio
 {
@@ -30,13 +29,13 @@ namespace CalteLio
 
         private void Window_Loaded(object sender, RoutedEventArgs e)
         {
-            VersionManager instance = VersionManager.GetInstance();
+            UpdateManager instance = UpdateManager.GetInstance();
             Home_Link.Inlines.Clear();
 
             home_link = TSCommon.RC.Instance().GetHomeAddressForAboutShow();
             Home_Link.Inlines.Add(home_link);
 
-            Version v = System.Reflection.Assembly.GetExecutingAssembly().GetName().Version;
+            System.Version v = System.Reflection.Assembly.GetExecutingAssembly().GetName().Version;
             m_Version.Text = string.Format("{0}.{1}.{2}", v.Major, v.Minor, v.Build);
 
             // The build date is the assembly file's last write time, so copying or re-stamping the

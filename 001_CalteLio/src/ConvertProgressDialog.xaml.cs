@@ -134,9 +134,7 @@ namespace CalteLio
 
                 if (cfg.FileSizeMode == 5)
                 {
-                    // Note the height-then-width order passed here, unlike the width-first fixed
-                    // sizes below.
-                    cutter.SetVideoSize(cfg.Gif_VideoHeight , cfg.Gif_VideoWidth);
+                    cutter.SetVideoSize(cfg.Gif_VideoWidth, cfg.Gif_VideoHeight);
                     // The GIF frame rate goes through its string form to become a uint; a value
                     // that does not parse as unsigned throws inside the task.
                     cutter.SetFps(uint.Parse(cfg.Gif_FrameRate.ToString()));

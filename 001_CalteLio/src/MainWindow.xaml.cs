@@ -560,9 +560,9 @@ namespace CalteLio
         //显示注册状态
         private void MainWindow_RegistrationStateChangeEvent(object sender, RegistrationStateChangeEventArgs args)
         {
-            // The buy and register items are collapsed in the unregistered state and shown in
-            // every other state.
-            if (args.State == WebLogWrapper.RegistrationState.REGISTRATION_STATE_UNREGISTERED)
+            // The buy and register items are collapsed in every registered state and shown in
+            // the unregistered state.
+            if (args.State != WebLogWrapper.RegistrationState.REGISTRATION_STATE_UNREGISTERED)
             {
                 // The event may arrive off the UI thread, so menu changes are marshalled to the
                 // dispatcher.

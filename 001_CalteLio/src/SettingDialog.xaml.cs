@@ -5,7 +5,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media.Animation;
 using CalteLio.Manager;
-using CalteLio.Util;
 using System.Text.RegularExpressions;
 
 namespace CalteLio
@@ -71,14 +70,14 @@ namespace CalteLio
             for (int i = 0; i < 60; i++)
             {
                 ComboBoxItem item = new ComboBoxItem();
-                item.Style = this.FindResource("ComboBoxItemStyle") as Style;
+                item.Style = this.FindResource("ComboBoxItemStyle") as System.Windows.Style;
                 item.Content = i.ToString();
                 m_SecondsComboBox.Items.Add(item);
             }
             for (int i = 0; i < 60; i++)
             {
                 ComboBoxItem item = new ComboBoxItem();
-                item.Style = this.FindResource("ComboBoxItemStyle") as Style;
+                item.Style = this.FindResource("ComboBoxItemStyle") as System.Windows.Style;
                 item.Content = i.ToString();
                 m_MinutesComboBox.Items.Add(item);
             }
@@ -107,7 +106,7 @@ namespace CalteLio
             for(int i = 1; i < 60; i++)
             {
                 ComboBoxItem item = new ComboBoxItem();
-                item.Style = this.FindResource("ComboBoxItemStyle") as Style;
+                item.Style = this.FindResource("ComboBoxItemStyle") as System.Windows.Style;
                 item.Content = i.ToString();
                 m_FrameRateComboBox.Items.Add(item);
             }
