@@ -20,6 +20,10 @@ namespace Tests
         {
             Environment.CurrentDirectory = AppDomain.CurrentDomain.BaseDirectory;
             Directory.CreateDirectory(Folder);
+            // The tests run in a domain of the runner's, which is unloaded at the end.
+            AppDomain.CurrentDomain.DomainUnload += (sender, e) => Directory.Delete(Folder, true);
+            // CalteLio keeps its settings and logs under the user's application data: here, a test folder.
+            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(Folder, "config"));
         }
 
         /// <summary>A 320x240, 25 fps H.264 video with a 440 Hz AAC tone.</summary>
@@ -68,6 +72,15 @@ namespace Tests
                 Assert.True(process.ExitCode == 0, program + " " + arguments);
                 return output;
             }
+        }
+
+        /// <summary>
+        /// Waits until a GIF conversion that writes the file has reported progress. The progress is
+        /// the GIF library's own, so it is read only once this file shows that the new run began.
+        /// </summary>
+        public static void WaitForGifProgress(string gif, Func<int> progress)
+        {
+            WaitFor(() => File.Exists(gif) && progress() > 0 && progress() < 100);
         }
 
         public static void WaitFor(Func<bool> done, int seconds = 60)

@@ -120,7 +120,7 @@ namespace Tests
             string gif = Media.Output("long.gif");
             var wapper = new GifWapper();
             var run = Task.Run(() => wapper.StartConvert(file, gif, "0", "120", "640x480", "25"));
-            Media.WaitFor(() => wapper.GetProgress() > 0 && wapper.GetProgress() < 100);
+            Media.WaitForGifProgress(gif, wapper.GetProgress);
             Assert.True(wapper.Stop());
             Assert.Same(run, await Task.WhenAny(run, Task.Delay(10000)));
             Assert.NotEqual(0, await run);

@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Net;
 using System.Xml.Linq;
 
@@ -38,7 +39,11 @@ namespace CalteLio.Manager
             Version newer = null;
             try
             {
-                Uri address = new Uri(new Uri(AppDomain.CurrentDomain.BaseDirectory), TSCommon.RC.Instance().GetAddress("UpdateAddress"));
+                // The address is a URL, or a file beside the program.
+                string setting = TSCommon.RC.Instance().GetAddress("UpdateAddress");
+                Uri address;
+                if (!Uri.TryCreate(setting, UriKind.Absolute, out address))
+                    address = new Uri(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, setting));
                 XElement update;
                 using (WebClient client = new WebClient())
                     update = XElement.Parse(client.DownloadString(address));
