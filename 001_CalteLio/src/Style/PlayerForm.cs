@@ -39,6 +39,12 @@ namespace CalteLio.Style
             border.IsVisibleChanged += (sender, e) => Follow();
         }
 
+        //显示时不抢主窗口的焦点
+        protected override bool ShowWithoutActivation
+        {
+            get { return true; }
+        }
+
         /// <summary>The video's width and height, or any two numbers of its aspect ratio.</summary>
         public void SetWidthHeight(double width, double height)
         {
