@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Resources;
 using System.Text.RegularExpressions;
 using System.Xml.Linq;
 using CalteLio.Manager;
@@ -121,6 +122,20 @@ namespace Tests
                 var keys = XDocument.Load(file).Root.Elements().Select(e => (string)e.Attribute(x + "Key"));
                 Assert.Empty(used.Except(keys));
             }
+        }
+
+        [Fact]
+        public void StartupWindowStandsAtTheRootOfTheBuiltResources()
+        {
+            var names = new List<string>();
+            using (var reader = new ResourceReader(typeof(Config).Assembly.GetManifestResourceStream("CalteLio.g.resources")))
+            {
+                foreach (System.Collections.DictionaryEntry entry in reader)
+                    names.Add((string)entry.Key);
+            }
+            string startup = XDocument.Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..", "..", "..", "001_CalteLio", "src", "App.xaml")).Root.Attribute("StartupUri").Value;
+            Assert.Contains(Path.ChangeExtension(startup, ".baml").ToLowerInvariant(), names);
+            Assert.DoesNotContain(names, name => name.StartsWith("src/"));
         }
     }
 }
