@@ -13,6 +13,8 @@ namespace Tests
 {
     public class SettingsTests
     {
+        static readonly string Source = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..", "..", "..", "001_CalteLio", "src");
+
         [Fact]
         public void ConfigIsSavedAndReadBackCountingOneStart()
         {
@@ -109,8 +111,7 @@ namespace Tests
         [Fact]
         public void EveryLanguageFileHoldsEveryKeyTheProgramUses()
         {
-            string source = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..", "..", "..", "001_CalteLio", "src");
-            var used = new HashSet<string>(Directory.GetFiles(source, "*.*", SearchOption.AllDirectories)
+            var used = new HashSet<string>(Directory.GetFiles(Source, "*.*", SearchOption.AllDirectories)
                 .SelectMany(file => Regex.Matches(File.ReadAllText(file), "(?:GetString\\(\"|DynamicResource )(string_\\w+)").Cast<Match>())
                 .Select(match => match.Groups[1].Value));
             Assert.Contains("string_mainwindow_openfile2", used);
@@ -133,7 +134,7 @@ namespace Tests
                 foreach (System.Collections.DictionaryEntry entry in reader)
                     names.Add((string)entry.Key);
             }
-            string startup = XDocument.Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..", "..", "..", "001_CalteLio", "src", "App.xaml")).Root.Attribute("StartupUri").Value;
+            string startup = XDocument.Load(Path.Combine(Source, "App.xaml")).Root.Attribute("StartupUri").Value;
             Assert.Contains(Path.ChangeExtension(startup, ".baml").ToLowerInvariant(), names);
             Assert.DoesNotContain(names, name => name.StartsWith("src/"));
         }
