@@ -312,7 +312,7 @@ CONFIG_SETTER(Config_SetAudioFormat, audio_format)
 CONFIG_SETTER(Config_SetVideoBitRate, video_bitrate)
 CONFIG_SETTER(Config_SetVideoProfile, profile)
 CONFIG_SETTER(Config_SetVideoFrameRateFlag, rate_flag)
-CONFIG_SETTER(Converter_SetVideoMaxShowRate, frame_rate)
+CONFIG_SETTER(Config_SetVideoFrameRate, frame_rate)
 CONFIG_SETTER(Config_SetAudioChannels, channels)
 CONFIG_SETTER(Config_SetAudioSampleRate, sample_rate)
 CONFIG_SETTER(Config_SetAudioBitRate, audio_bitrate)
@@ -409,7 +409,7 @@ uint Converter_Start(converter_t *c)
     if (k->video_bitrate > 0)
         OPTION("-b:v", "%u", k->video_bitrate);
     if (k->frame_rate > 0)
-        OPTION("-r", "%u", k->frame_rate);
+        OPTION("-vf", "fps=%u", k->frame_rate);
     if (k->audio_bitrate > 0)
         OPTION("-b:a", "%u", k->audio_bitrate);
     if (k->channels > 0)

@@ -54,6 +54,29 @@ namespace Tests
             functions.LoadDll(LibraryLoader.GetModule());
             var e = Assert.Throws<Exception>(() => functions.LoadFun("Player_Rewind", new[] { typeof(IntPtr) }, new[] { ModePass.ByValue }, typeof(uint)));
             Assert.Contains("Player_Rewind", e.Message);
+
+            // A stub built before the library was unloaded is not handed out for the next one.
+            functions.LoadFun("Player_Create", new[] { typeof(uint) }, new[] { ModePass.ByValue }, typeof(IntPtr));
+            functions.UnLoadDll();
+            functions.LoadDll(GifLibraryLoader.GetModule());
+            e = Assert.Throws<Exception>(() => functions.LoadFun("Player_Create", new[] { typeof(uint) }, new[] { ModePass.ByValue }, typeof(IntPtr)));
+            Assert.Contains("Player_Create", e.Message);
+        }
+
+        [Fact]
+        public void ByRefArgumentReturnsWhatTheExportWritesThroughIt()
+        {
+            Media.Video();
+            var module = new PlusModule();
+            module.LoadDll("libm.so.6");
+            var functions = new PlusFunction();
+            functions.LoadDll(module.Module);
+            // frexp(8.0, &exponent) gives 0.5 and writes 4 into exponent.
+            var frexp = functions.LoadFun("frexp", new[] { typeof(double), typeof(int) }, new[] { ModePass.ByValue, ModePass.ByRef }, typeof(double));
+            object[] paras = { 8.0, 0 };
+            Assert.Equal(0.5, functions.Invoke(frexp, paras));
+            Assert.Equal(4, paras[1]);
+            module.UnLoadDll();
         }
     }
 }

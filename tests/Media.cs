@@ -52,6 +52,11 @@ namespace Tests
             return Probe("stream=width,height", "-select_streams v:0", file).Replace(',', 'x');
         }
 
+        public static string FrameRate(string file)
+        {
+            return Probe("stream=r_frame_rate", "-select_streams v:0", file);
+        }
+
         public static bool HasAudio(string file)
         {
             return Probe("stream=codec_type", "-select_streams a", file).Length > 0;

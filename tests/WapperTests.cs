@@ -68,6 +68,7 @@ namespace Tests
             var config = new ConfigWapper();
             config.Create();
             Assert.True(config.SetVideoSize(160, 120));
+            Assert.True(config.SetVideoFrameRate(10));
             var converter = new ConverterWapper();
             converter.Create(MediaCoreEnum.CFLAG_VIDEO);
             Assert.True(converter.Open(file, output, "mp4", config.GetConfig()));
@@ -81,6 +82,7 @@ namespace Tests
 
             Assert.InRange(Media.Duration(output), 1.9, 2.1);
             Assert.Equal("160x120", Media.Size(output));
+            Assert.Equal("10/1", Media.FrameRate(output));
             Assert.False(Media.HasAudio(output));
         }
 

@@ -189,13 +189,9 @@ namespace MediaCoreWapper
             return 1 == (UInt32)Functions.Invoke(f, paras);
         }
 
-        /// <summary>
-        /// The export name here is Converter_SetVideoMaxShowRate, even though the handle passed is
-        /// the Config handle.
-        /// </summary>
         public Boolean SetVideoFrameRate(UInt32 framerate)
         {
-            string functionName = "Converter_SetVideoMaxShowRate";
+            string functionName = "Config_SetVideoFrameRate";
             object[] paras = { Config, framerate };
             Type[] argypes = { typeof(IntPtr), typeof(UInt32) };
             ModePass[] modePasses = { ModePass.ByValue, ModePass.ByValue };

@@ -40,7 +40,7 @@ namespace MediaCoreWapper
         private Dictionary<string, IntPtr> FunctionMap = new Dictionary<string, IntPtr>();
         /// <summary>
         /// Export name to built stub. The key is the name alone, so the first call fixes the
-        /// signature, and later calls with other types get that same stub.
+        /// signature, and later calls with other types get that same stub. UnLoadDll empties it.
         /// </summary>
         private Dictionary<string, MethodInfo> MethodInfoMap = new Dictionary<string, MethodInfo>();
 
@@ -67,6 +67,7 @@ namespace MediaCoreWapper
         {
             hModule = IntPtr.Zero;
             FunctionMap.Clear();
+            MethodInfoMap.Clear();
         }
 
         /// <summary> 
@@ -118,9 +119,17 @@ namespace MediaCoreWapper
             // added after it.
             MyAssemblyBuilder = AppDomain.CurrentDomain.DefineDynamicAssembly(MyAssemblyName, AssemblyBuilderAccess.Run);
             MyModuleBuilder = MyAssemblyBuilder.DefineDynamicModule("InvokeDll");
-            MethodBuilder test = MyModuleBuilder.DefineGlobalMethod(Function_Name, MethodAttributes.FamANDAssem | MethodAttributes.Family | MethodAttributes.Static, Type_Return, TypeArray_parameterType);
-            ILGenerator il = test.GetILGenerator();
             int i;
+            // A ByRef parameter is declared as a reference, so the native side gets the address
+            // of the caller's argument, and Invoke hands the written value back in its array.
+            Type[] parameterTypes = (Type[])TypeArray_parameterType.Clone();
+            for (i = 0; i < ModePassArray_Parameter.Length; i++)
+            {
+                if (ModePassArray_Parameter[i] == ModePass.ByRef)
+                    parameterTypes[i] = parameterTypes[i].MakeByRefType();
+            }
+            MethodBuilder test = MyModuleBuilder.DefineGlobalMethod(Function_Name, MethodAttributes.FamANDAssem | MethodAttributes.Family | MethodAttributes.Static, Type_Return, parameterTypes);
+            ILGenerator il = test.GetILGenerator();
             // Arguments are pushed in order. The mode array must have one entry per parameter
             // type, or the stub pushes the wrong number of values for the call.
             for (i = 0; i < ModePassArray_Parameter.Length; i++)
@@ -131,9 +140,8 @@ namespace MediaCoreWapper
                         il.Emit(OpCodes.Ldarg, i);
                         break;
                     case ModePass.ByRef:
-                        // ByRef pushes the address of the stub's own argument, so the native side
-                        // writes into that copy.
-                        il.Emit(OpCodes.Ldarga, i);
+                        // The argument is already the caller's reference.
+                        il.Emit(OpCodes.Ldarg, i);
                         break;
                     default:
                         throw (new Exception("第" + (i + 1).ToString() + "个参数没有给定正确的传递方式"));
@@ -156,7 +164,7 @@ namespace MediaCoreWapper
             // Calls the entry address directly, with the given calling convention (StdCall by
             // default). The types must match the native export exactly, or the stack and return
             // value will be wrong.
-            il.EmitCalli(OpCodes.Calli, call, Type_Return, TypeArray_parameterType);
+            il.EmitCalli(OpCodes.Calli, call, Type_Return, parameterTypes);
             il.Emit(OpCodes.Ret);
             MyModuleBuilder.CreateGlobalFunctions();
             MethodInfo method = MyModuleBuilder.GetMethod(Function_Name);
