@@ -33,6 +33,7 @@ namespace CalteLio
         private DispatcherTimer timer = null;
 
         private bool isConverting = false;
+        private bool isClosed = false;
 
         public void setInfo(String _filename, TimeSpan _begin, TimeSpan _end, PlayerManager _player)
         {
@@ -51,7 +52,10 @@ namespace CalteLio
         {
             Storyboard closeSB = this.TryFindResource("CloseStoryboard") as Storyboard;
             // Closing without a prompt happens once finished or when no conversion is running;
-            // otherwise the user must confirm stopping first.
+            // otherwise the user must confirm stopping first. A close before the task has started
+            // the conversion keeps it from starting.
+            lock (this)
+                isClosed = !isConverting;
             if ( m_Finish.Visibility == Visibility.Visible || isConverting == false ) {
                 closeSB.Begin();
             } else {
@@ -127,7 +131,8 @@ namespace CalteLio
             var taskFactory = new TaskFactory();
             // The cutter is created and started off the UI thread, so cutter stays null until this
             // task runs; Close_Btn_Click and Timer_Tick only touch it once isConverting is true or
-            // the timer runs.
+            // the timer runs. The start and isConverting are set under the lock that
+            // Close_Btn_Click takes, so a close either comes first and stops the start, or asks.
             taskFactory.StartNew(delegate
             {
                 cutter = ICutterFactory.GetCutter(extend);
@@ -176,7 +181,9 @@ namespace CalteLio
                 
                 cutter.SetSplitTime(begin, (end - begin));
 
-                if ( cutter.StartConvert(filename, outfilename) )
+                lock (this)
+                    isConverting = !isClosed && cutter.StartConvert(filename, outfilename);
+                if ( isConverting )
                 {
                     String operationString = "";
 
@@ -221,6 +228,14 @@ namespace CalteLio
                 {
                     isConverting = false;
                     System.Console.WriteLine("converter.Open failed!");
+                    // The user is told, and the dialog closes, unless it is closing already.
+                    DispatcherHelper.CheckBeginInvokeOnUI(() =>
+                    {
+                        if (isClosed)
+                            return;
+                        MessageBoxDialog.Show(this, MessageDialogType.WarningWithOKTemplate, LanguageHelper.GetInstance().GetString("string_converting_message_failed"));
+                        (this.TryFindResource("CloseStoryboard") as Storyboard).Begin();
+                    });
                 }
             });
         }

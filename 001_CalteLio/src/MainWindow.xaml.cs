@@ -30,7 +30,7 @@ namespace CalteLio
         //调整大小窗口
         private PlayerForm m_playerForm;
         //系统状态变更，边框宽度
-        private Thickness oldthickness;
+        private Thickness? oldthickness;
         //是否显示过帮助
         private bool isShowHelp = false;
         //是否显示过截屏消息
@@ -103,9 +103,11 @@ namespace CalteLio
                 //设置边框规则
                 this.BorderThickness = new Thickness(0, 0, 0, 0);
             }
-            else
+            else if (oldthickness.HasValue)
             {
-                this.BorderThickness = oldthickness;
+                // Only a window that was maximized gets back the border it had before.
+                this.BorderThickness = oldthickness.Value;
+                oldthickness = null;
             }
             // Window state changes resize the hosted player surface, so the current frame is
             // redrawn.
@@ -931,7 +933,8 @@ namespace CalteLio
                 System.IO.FileInfo fileInfo = new System.IO.FileInfo(droppedFile);
                 // The check is a substring search of the lower-cased extension in the filter list.
                 // For example, ".mp4" matches "*.mp4;".
-                if (supportFormatString.IndexOf(fileInfo.Extension.ToLower()) == -1)
+                // A folder, or a file without an extension, is not a video.
+                if (!fileInfo.Exists || fileInfo.Extension.Length == 0 || supportFormatString.IndexOf(fileInfo.Extension.ToLower()) == -1)
                 {
                     MessageBoxDialog.Show(this, MessageDialogType.WarningWithOKTemplate, CalteLio.Manager.LanguageHelper.GetInstance().GetString("string_mainwindow_message_error_unsupport_format"));
                     return;
@@ -1184,6 +1187,7 @@ namespace CalteLio
             string fileName = "ScreenShot " + file.Substring(0, file.Length > 10 ? 10 : file.Length) + " " + DateTime.Now.ToString("MMdd-HHmmss")+".png";
             string fileFullName = directory + "\\" + fileName;
             image.Save(fileFullName);
+            image.Dispose();
 
             // The folder dialog appears only for the first snapshot of a session. Later snapshots
             // show the short popup instead.

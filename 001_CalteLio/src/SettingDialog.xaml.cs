@@ -199,8 +199,14 @@ namespace CalteLio
                 UserOperationLog.LogMessage(UserOperationEx.USER_OPERATION_SETTING_FIX_MODE);
             }
             cfg.Gif_FrameRate = m_FrameRateComboBox.SelectedIndex + 1;
-            cfg.Gif_VideoHeight = uint.Parse(m_GifHeight.Text);
-            cfg.Gif_VideoWidth = uint.Parse(m_GifWidth.Text);
+            // The GIF size is kept as saved unless both boxes hold a whole number above zero; a
+            // zero side would divide by zero in the boxes' aspect ratio handlers.
+            uint width, height;
+            if (uint.TryParse(m_GifWidth.Text.Trim(), out width) && uint.TryParse(m_GifHeight.Text.Trim(), out height) && width > 0 && height > 0)
+            {
+                cfg.Gif_VideoHeight = height;
+                cfg.Gif_VideoWidth = width;
+            }
 
             // DialogResult is set before the fade starts. The window itself closes in
             // CloseStoryboard_Completed once the animation ends.
@@ -257,7 +263,7 @@ namespace CalteLio
         private void m_Mode1RadioButton_Checked(object sender, RoutedEventArgs e)
         {
             m_FixedModeSetting.Visibility = Visibility.Hidden;
-            this.Height = 435;
+            this.Height = 425;
         }
 
         private void m_window_KeyDown(object sender, KeyEventArgs e)
