@@ -13,7 +13,7 @@ namespace Tests
 {
     public class SettingsTests
     {
-        static readonly string Source = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..", "..", "..", "001_CalteLio", "src");
+        static readonly string Source = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..", "..", "..", "CalteLio");
 
         [Fact]
         public void ConfigIsSavedAndReadBackCountingOneStart()
