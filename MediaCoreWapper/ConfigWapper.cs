@@ -76,11 +76,11 @@ namespace MediaCoreWapper
         {
             string functionName = "Config_Create";
             object[] paras = {};
-            Type[] argypes = {};
+            Type[] argTypes = {};
             ModePass[] modePasses = { };
             Type returnType = typeof(System.IntPtr);
             LogMessage(functionName, paras);
-            var f = Functions.LoadFun(functionName, argypes, modePasses, returnType, System.Runtime.InteropServices.CallingConvention.StdCall);
+            var f = Functions.LoadFun(functionName, argTypes, modePasses, returnType, System.Runtime.InteropServices.CallingConvention.StdCall);
             // The returned handle is owned by this object until Release is called.
             Config = (IntPtr)Functions.Invoke(f, paras);
         }
@@ -93,11 +93,11 @@ namespace MediaCoreWapper
         {
             string functionName = "Config_Release";
             object[] paras = { Config };
-            Type[] argypes = { typeof(IntPtr) };
+            Type[] argTypes = { typeof(IntPtr) };
             ModePass[] modePasses = { ModePass.ByValue };
             Type returnType = typeof(void);
             LogMessage(functionName, paras);
-            var f = Functions.LoadFun(functionName, argypes, modePasses, returnType, System.Runtime.InteropServices.CallingConvention.StdCall);
+            var f = Functions.LoadFun(functionName, argTypes, modePasses, returnType, System.Runtime.InteropServices.CallingConvention.StdCall);
             Functions.Invoke(f, paras);
         }
 
@@ -109,11 +109,11 @@ namespace MediaCoreWapper
         {
             string functionName = "Config_SetVideoFormat";
             object[] paras = { Config, format };
-            Type[] argypes = { typeof(IntPtr), typeof(UInt32) };
+            Type[] argTypes = { typeof(IntPtr), typeof(UInt32) };
             ModePass[] modePasses = { ModePass.ByValue, ModePass.ByValue };
             Type returnType = typeof(UInt32);
             LogMessage(functionName, paras);
-            var f = Functions.LoadFun(functionName, argypes, modePasses, returnType, System.Runtime.InteropServices.CallingConvention.StdCall);
+            var f = Functions.LoadFun(functionName, argTypes, modePasses, returnType, System.Runtime.InteropServices.CallingConvention.StdCall);
             return 1 == (UInt32)Functions.Invoke(f, paras);
         }
 
@@ -124,11 +124,11 @@ namespace MediaCoreWapper
         {
             string functionName = "Config_SetAudioFormat";
             object[] paras = { Config, format };
-            Type[] argypes = { typeof(IntPtr), typeof(UInt32) };
+            Type[] argTypes = { typeof(IntPtr), typeof(UInt32) };
             ModePass[] modePasses = { ModePass.ByValue, ModePass.ByValue };
             Type returnType = typeof(UInt32);
             LogMessage(functionName, paras);
-            var f = Functions.LoadFun(functionName, argypes, modePasses, returnType, System.Runtime.InteropServices.CallingConvention.StdCall);
+            var f = Functions.LoadFun(functionName, argTypes, modePasses, returnType, System.Runtime.InteropServices.CallingConvention.StdCall);
             return 1 == (UInt32)Functions.Invoke(f, paras);
         }
 
@@ -139,11 +139,11 @@ namespace MediaCoreWapper
         {
             string functionName = "Config_SetVideoSize";
             object[] paras = { Config, width, height };
-            Type[] argypes = { typeof(IntPtr), typeof(UInt32), typeof(UInt32) };
+            Type[] argTypes = { typeof(IntPtr), typeof(UInt32), typeof(UInt32) };
             ModePass[] modePasses = { ModePass.ByValue, ModePass.ByValue, ModePass.ByValue };
             Type returnType = typeof(UInt32);
             LogMessage(functionName, paras);
-            var f = Functions.LoadFun(functionName, argypes, modePasses, returnType, System.Runtime.InteropServices.CallingConvention.StdCall);
+            var f = Functions.LoadFun(functionName, argTypes, modePasses, returnType, System.Runtime.InteropServices.CallingConvention.StdCall);
             return 1 == (UInt32)Functions.Invoke(f, paras);
         }
 
@@ -151,11 +151,11 @@ namespace MediaCoreWapper
         {
             string functionName = "Config_SetVideoBitRate";
             object[] paras = { Config, bitrate };
-            Type[] argypes = { typeof(IntPtr), typeof(UInt32) };
+            Type[] argTypes = { typeof(IntPtr), typeof(UInt32) };
             ModePass[] modePasses = { ModePass.ByValue, ModePass.ByValue };
             Type returnType = typeof(UInt32);
             LogMessage(functionName, paras);
-            var f = Functions.LoadFun(functionName, argypes, modePasses, returnType, System.Runtime.InteropServices.CallingConvention.StdCall);
+            var f = Functions.LoadFun(functionName, argTypes, modePasses, returnType, System.Runtime.InteropServices.CallingConvention.StdCall);
             return 1 == (UInt32)Functions.Invoke(f, paras);
         }
 
@@ -166,11 +166,11 @@ namespace MediaCoreWapper
         {
             string functionName = "Config_SetVideoProfile";
             object[] paras = { Config, profile };
-            Type[] argypes = { typeof(IntPtr), typeof(UInt32) };
+            Type[] argTypes = { typeof(IntPtr), typeof(UInt32) };
             ModePass[] modePasses = { ModePass.ByValue, ModePass.ByValue };
             Type returnType = typeof(UInt32);
             LogMessage(functionName, paras);
-            var f = Functions.LoadFun(functionName, argypes, modePasses, returnType, System.Runtime.InteropServices.CallingConvention.StdCall);
+            var f = Functions.LoadFun(functionName, argTypes, modePasses, returnType, System.Runtime.InteropServices.CallingConvention.StdCall);
             return 1 == (UInt32)Functions.Invoke(f, paras);
         }
 
@@ -181,11 +181,11 @@ namespace MediaCoreWapper
         {
             string functionName = "Config_SetVideoFrameRateFlag";
             object[] paras = { Config, flag };
-            Type[] argypes = { typeof(IntPtr), typeof(UInt32) };
+            Type[] argTypes = { typeof(IntPtr), typeof(UInt32) };
             ModePass[] modePasses = { ModePass.ByValue, ModePass.ByValue };
             Type returnType = typeof(UInt32);
             LogMessage(functionName, paras);
-            var f = Functions.LoadFun(functionName, argypes, modePasses, returnType, System.Runtime.InteropServices.CallingConvention.StdCall);
+            var f = Functions.LoadFun(functionName, argTypes, modePasses, returnType, System.Runtime.InteropServices.CallingConvention.StdCall);
             return 1 == (UInt32)Functions.Invoke(f, paras);
         }
 
@@ -193,11 +193,11 @@ namespace MediaCoreWapper
         {
             string functionName = "Config_SetVideoFrameRate";
             object[] paras = { Config, framerate };
-            Type[] argypes = { typeof(IntPtr), typeof(UInt32) };
+            Type[] argTypes = { typeof(IntPtr), typeof(UInt32) };
             ModePass[] modePasses = { ModePass.ByValue, ModePass.ByValue };
             Type returnType = typeof(UInt32);
             LogMessage(functionName, paras);
-            var f = Functions.LoadFun(functionName, argypes, modePasses, returnType, System.Runtime.InteropServices.CallingConvention.StdCall);
+            var f = Functions.LoadFun(functionName, argTypes, modePasses, returnType, System.Runtime.InteropServices.CallingConvention.StdCall);
             return 1 == (UInt32)Functions.Invoke(f, paras);
         }
 
@@ -205,11 +205,11 @@ namespace MediaCoreWapper
         {
             string functionName = "Config_SetAudioChannels";
             object[] paras = { Config, chs };
-            Type[] argypes = { typeof(IntPtr), typeof(UInt32) };
+            Type[] argTypes = { typeof(IntPtr), typeof(UInt32) };
             ModePass[] modePasses = { ModePass.ByValue, ModePass.ByValue };
             Type returnType = typeof(UInt32);
             LogMessage(functionName, paras);
-            var f = Functions.LoadFun(functionName, argypes, modePasses, returnType, System.Runtime.InteropServices.CallingConvention.StdCall);
+            var f = Functions.LoadFun(functionName, argTypes, modePasses, returnType, System.Runtime.InteropServices.CallingConvention.StdCall);
             return 1 == (UInt32)Functions.Invoke(f, paras);
         }
 
@@ -217,11 +217,11 @@ namespace MediaCoreWapper
         {
             string functionName = "Config_SetAudioSampleRate";
             object[] paras = { Config, srate };
-            Type[] argypes = { typeof(IntPtr), typeof(UInt32) };
+            Type[] argTypes = { typeof(IntPtr), typeof(UInt32) };
             ModePass[] modePasses = { ModePass.ByValue, ModePass.ByValue };
             Type returnType = typeof(UInt32);
             LogMessage(functionName, paras);
-            var f = Functions.LoadFun(functionName, argypes, modePasses, returnType, System.Runtime.InteropServices.CallingConvention.StdCall);
+            var f = Functions.LoadFun(functionName, argTypes, modePasses, returnType, System.Runtime.InteropServices.CallingConvention.StdCall);
             return 1 == (UInt32)Functions.Invoke(f, paras);
         }
 
@@ -229,11 +229,11 @@ namespace MediaCoreWapper
         {
             string functionName = "Config_SetAudioBitRate";
             object[] paras = { Config, bitrate };
-            Type[] argypes = { typeof(IntPtr), typeof(UInt32) };
+            Type[] argTypes = { typeof(IntPtr), typeof(UInt32) };
             ModePass[] modePasses = { ModePass.ByValue, ModePass.ByValue };
             Type returnType = typeof(UInt32);
             LogMessage(functionName, paras);
-            var f = Functions.LoadFun(functionName, argypes, modePasses, returnType, System.Runtime.InteropServices.CallingConvention.StdCall);
+            var f = Functions.LoadFun(functionName, argTypes, modePasses, returnType, System.Runtime.InteropServices.CallingConvention.StdCall);
             return 1 == (UInt32)Functions.Invoke(f, paras);
         }
 
@@ -244,27 +244,23 @@ namespace MediaCoreWapper
         {
             string functionName = "Config_SetAudioIndex";
             object[] paras = { Config, index };
-            Type[] argypes = { typeof(IntPtr), typeof(UInt32) };
+            Type[] argTypes = { typeof(IntPtr), typeof(UInt32) };
             ModePass[] modePasses = { ModePass.ByValue, ModePass.ByValue };
             Type returnType = typeof(UInt32);
             LogMessage(functionName, paras);
-            var f = Functions.LoadFun(functionName, argypes, modePasses, returnType, System.Runtime.InteropServices.CallingConvention.StdCall);
+            var f = Functions.LoadFun(functionName, argTypes, modePasses, returnType, System.Runtime.InteropServices.CallingConvention.StdCall);
             return 1 == (UInt32)Functions.Invoke(f, paras);
         }
 
-        /// <summary>
-        /// The parameter name comes from the neighbouring setter, but the value is sent as the
-        /// volume setting.
-        /// </summary>
-        public Boolean SetAudioVolume(UInt32 index)
+        public Boolean SetAudioVolume(UInt32 volume)
         {
             string functionName = "Config_SetAudioVolume";
-            object[] paras = { Config, index };
-            Type[] argypes = { typeof(IntPtr), typeof(UInt32) };
+            object[] paras = { Config, volume };
+            Type[] argTypes = { typeof(IntPtr), typeof(UInt32) };
             ModePass[] modePasses = { ModePass.ByValue, ModePass.ByValue };
             Type returnType = typeof(UInt32);
             LogMessage(functionName, paras);
-            var f = Functions.LoadFun(functionName, argypes, modePasses, returnType, System.Runtime.InteropServices.CallingConvention.StdCall);
+            var f = Functions.LoadFun(functionName, argTypes, modePasses, returnType, System.Runtime.InteropServices.CallingConvention.StdCall);
             return 1 == (UInt32)Functions.Invoke(f, paras);
         }
 
@@ -272,11 +268,11 @@ namespace MediaCoreWapper
         {
             string functionName = "Config_SetVideoQuality";
             object[] paras = { Config, quality };
-            Type[] argypes = { typeof(IntPtr), typeof(UInt32) };
+            Type[] argTypes = { typeof(IntPtr), typeof(UInt32) };
             ModePass[] modePasses = { ModePass.ByValue, ModePass.ByValue };
             Type returnType = typeof(UInt32);
             LogMessage(functionName, paras);
-            var f = Functions.LoadFun(functionName, argypes, modePasses, returnType, System.Runtime.InteropServices.CallingConvention.StdCall);
+            var f = Functions.LoadFun(functionName, argTypes, modePasses, returnType, System.Runtime.InteropServices.CallingConvention.StdCall);
             return 1 == (UInt32)Functions.Invoke(f, paras);
         }
     }

@@ -64,11 +64,11 @@ namespace MediaCoreWapper
         {
             string functionName = "Converter_Create";
             object[] paras = { flag };
-            Type[] argypes = { typeof(UInt32) };
+            Type[] argTypes = { typeof(UInt32) };
             ModePass[] modePasses = { ModePass.ByValue };
             Type returnType = typeof(System.IntPtr);
             LogMessage(functionName, paras);
-            var f = Functions.LoadFun(functionName, argypes, modePasses, returnType, System.Runtime.InteropServices.CallingConvention.StdCall);
+            var f = Functions.LoadFun(functionName, argTypes, modePasses, returnType, System.Runtime.InteropServices.CallingConvention.StdCall);
             Converter = (IntPtr)Functions.Invoke(f, paras);
         }
 
@@ -76,11 +76,11 @@ namespace MediaCoreWapper
         {
             string functionName = "Converter_Release";
             object[] paras = { Converter };
-            Type[] argypes = { typeof(IntPtr) };
+            Type[] argTypes = { typeof(IntPtr) };
             ModePass[] modePasses = { ModePass.ByValue };
             Type returnType = typeof(void);
             LogMessage(functionName, paras);
-            var f = Functions.LoadFun(functionName, argypes, modePasses, returnType, System.Runtime.InteropServices.CallingConvention.StdCall);
+            var f = Functions.LoadFun(functionName, argTypes, modePasses, returnType, System.Runtime.InteropServices.CallingConvention.StdCall);
             Functions.Invoke(f, paras);
         }
 
@@ -96,12 +96,12 @@ namespace MediaCoreWapper
             Byte[] byte_out = Common.PathToEncodingBytes(oname, Encoding.UTF8);
             Byte[] byte_format = Common.PathToEncodingBytes(format, Encoding.UTF8);
             object[] paras = { Converter, byte_in, byte_out, byte_format, Config };
-            Type[] argypes = { typeof(IntPtr), typeof(Byte[]), typeof(Byte[]), typeof(Byte[]), typeof(IntPtr) };
+            Type[] argTypes = { typeof(IntPtr), typeof(Byte[]), typeof(Byte[]), typeof(Byte[]), typeof(IntPtr) };
             ModePass[] modePasses = { ModePass.ByValue, ModePass.ByValue, ModePass.ByValue, ModePass.ByValue, ModePass.ByValue };
             Type returnType = typeof(UInt32);
             // The log shows only "System.Byte[]" for the three byte arguments, not the path text.
             LogMessage(functionName, paras);
-            var f = Functions.LoadFun(functionName, argypes, modePasses, returnType, System.Runtime.InteropServices.CallingConvention.StdCall);
+            var f = Functions.LoadFun(functionName, argTypes, modePasses, returnType, System.Runtime.InteropServices.CallingConvention.StdCall);
             return 1 == (UInt32)Functions.Invoke(f, paras);
         }
 
@@ -112,11 +112,11 @@ namespace MediaCoreWapper
         {
             string functionName = "Converter_SetSplitTime";
             object[] paras = { Converter, start, length };
-            Type[] argypes = { typeof(IntPtr), typeof(UInt64), typeof(UInt64) };
+            Type[] argTypes = { typeof(IntPtr), typeof(UInt64), typeof(UInt64) };
             ModePass[] modePasses = { ModePass.ByValue, ModePass.ByValue, ModePass.ByValue };
             Type returnType = typeof(UInt32);
             LogMessage(functionName, paras);
-            var f = Functions.LoadFun(functionName, argypes, modePasses, returnType, System.Runtime.InteropServices.CallingConvention.StdCall);
+            var f = Functions.LoadFun(functionName, argTypes, modePasses, returnType, System.Runtime.InteropServices.CallingConvention.StdCall);
             return 1 == (UInt32)Functions.Invoke(f, paras);
         }
 
@@ -124,11 +124,11 @@ namespace MediaCoreWapper
         {
             string functionName = "Converter_Start";
             object[] paras = { Converter };
-            Type[] argypes = { typeof(IntPtr) };
+            Type[] argTypes = { typeof(IntPtr) };
             ModePass[] modePasses = { ModePass.ByValue };
             Type returnType = typeof(UInt32);
             LogMessage(functionName, paras);
-            var f = Functions.LoadFun(functionName, argypes, modePasses, returnType, System.Runtime.InteropServices.CallingConvention.StdCall);
+            var f = Functions.LoadFun(functionName, argTypes, modePasses, returnType, System.Runtime.InteropServices.CallingConvention.StdCall);
             return 1 == (UInt32)Functions.Invoke(f, paras);
         }
 
@@ -136,11 +136,11 @@ namespace MediaCoreWapper
         {
             string functionName = "Converter_Close";
             object[] paras = { Converter };
-            Type[] argypes = { typeof(IntPtr) };
+            Type[] argTypes = { typeof(IntPtr) };
             ModePass[] modePasses = { ModePass.ByValue };
             Type returnType = typeof(UInt32);
             LogMessage(functionName, paras);
-            var f = Functions.LoadFun(functionName, argypes, modePasses, returnType, System.Runtime.InteropServices.CallingConvention.StdCall);
+            var f = Functions.LoadFun(functionName, argTypes, modePasses, returnType, System.Runtime.InteropServices.CallingConvention.StdCall);
             return 1 == (UInt32)Functions.Invoke(f, paras);
         }
 
@@ -148,11 +148,11 @@ namespace MediaCoreWapper
         {
             string functionName = "Converter_Pause";
             object[] paras = { Converter };
-            Type[] argypes = { typeof(IntPtr) };
+            Type[] argTypes = { typeof(IntPtr) };
             ModePass[] modePasses = { ModePass.ByValue };
             Type returnType = typeof(UInt32);
             LogMessage(functionName, paras);
-            var f = Functions.LoadFun(functionName, argypes, modePasses, returnType, System.Runtime.InteropServices.CallingConvention.StdCall);
+            var f = Functions.LoadFun(functionName, argTypes, modePasses, returnType, System.Runtime.InteropServices.CallingConvention.StdCall);
             return 1 == (UInt32)Functions.Invoke(f, paras);
         }
 
@@ -163,10 +163,10 @@ namespace MediaCoreWapper
         {
             string functionName = "Converter_IsCompleted";
             object[] paras = { Converter };
-            Type[] argypes = { typeof(IntPtr) };
+            Type[] argTypes = { typeof(IntPtr) };
             ModePass[] modePasses = { ModePass.ByValue };
             Type returnType = typeof(UInt32);
-            var f = Functions.LoadFun(functionName, argypes, modePasses, returnType, System.Runtime.InteropServices.CallingConvention.StdCall);
+            var f = Functions.LoadFun(functionName, argTypes, modePasses, returnType, System.Runtime.InteropServices.CallingConvention.StdCall);
             return 1 == (UInt32)Functions.Invoke(f, paras);
         }
 
@@ -177,10 +177,10 @@ namespace MediaCoreWapper
         {
             string functionName = "Converter_GetConvertTime";
             object[] paras = { Converter };
-            Type[] argypes = { typeof(IntPtr) };
+            Type[] argTypes = { typeof(IntPtr) };
             ModePass[] modePasses = { ModePass.ByValue };
             Type returnType = typeof(ulong);
-            var f = Functions.LoadFun(functionName, argypes, modePasses, returnType, System.Runtime.InteropServices.CallingConvention.StdCall);
+            var f = Functions.LoadFun(functionName, argTypes, modePasses, returnType, System.Runtime.InteropServices.CallingConvention.StdCall);
             return (ulong)Functions.Invoke(f, paras);
         }
         #endregion

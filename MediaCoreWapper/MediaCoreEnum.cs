@@ -24,22 +24,13 @@ namespace MediaCoreWapper
         /// </summary>
         public const UInt32 CFLAG_ALL = 0xFFFFFFFF;
 
+        public const UInt32 CFLAG_SMALL = CFLAG_VIDEO | CFLAG_AUDIO;
         /// <summary>
-        /// 0x1 | 0x2 = 0x3.
+        /// Closed captions are not included.
         /// </summary>
-        public const UInt32 CFLAG_SMALL = 0x00000003;  // CFLAG_VIDEO | CFLAG_AUDIO;
-        /// <summary>
-        /// 0x1 | 0x2 | 0x8 | 0x10 = 0x1B; closed captions (0x20) are not included.
-        /// </summary>
-        public const UInt32 CFLAG_DEFAULT = 0x0000001B;  // CFLAG_VIDEO | CFLAG_AUDIO | CFLAG_INTER_SUBTITLE | CFLAG_OUTER_SUBTITLE;
-        /// <summary>
-        /// 0xFFFFFFFF with bits 0x8, 0x10 and 0x20 cleared gives 0xFFFFFFC7.
-        /// </summary>
-        public const UInt32 CFLAG_NOSUBTITLE = 0xFFFFFFC7;  //  CFLAG_ALL & ~CFLAG_INTER_SUBTITLE & ~CFLAG_OUTER_SUBTITLE & ~CFLAG_CLOSED_CAPTION;
-        /// <summary>
-        /// 0xFFFFFFFF with bits 0x40 and 0x80 cleared gives 0xFFFFFF3F.
-        /// </summary>
-        public const UInt32 CFLAG_NOEFFECT = 0xFFFFFF3F; //  CFLAG_ALL & ~CFLAG_VIDEO_EFFECT & ~CFLAG_AUDIO_EFFECT;
+        public const UInt32 CFLAG_DEFAULT = CFLAG_VIDEO | CFLAG_AUDIO | CFLAG_INTER_SUBTITLE | CFLAG_OUTER_SUBTITLE;
+        public const UInt32 CFLAG_NOSUBTITLE = CFLAG_ALL & ~CFLAG_INTER_SUBTITLE & ~CFLAG_OUTER_SUBTITLE & ~CFLAG_CLOSED_CAPTION;
+        public const UInt32 CFLAG_NOEFFECT = CFLAG_ALL & ~CFLAG_VIDEO_EFFECT & ~CFLAG_AUDIO_EFFECT;
 
         //encoding method
         public const UInt32 ENCODE_FORMAT_DEFAULT = 0x00000000;
@@ -110,7 +101,7 @@ namespace MediaCoreWapper
         public const UInt32 PROFILE_VP8_NONAME3 = 3;
 
         //Audio, MP3
-        public const UInt32 PROFILE_MP3_MON0 = 0;
+        public const UInt32 PROFILE_MP3_MONO = 0;
         public const UInt32 PROFILE_MP3_STEREO = 1;
         public const UInt32 PROFILE_MP3_JOINT_STEREO = 2;
 

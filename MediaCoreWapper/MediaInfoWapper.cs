@@ -54,11 +54,11 @@ namespace MediaCoreWapper
         {
             string functionName = "Info_Create";
             object[] paras = { flag };
-            Type[] argypes = { typeof(UInt32) };
+            Type[] argTypes = { typeof(UInt32) };
             ModePass[] modePasses = { ModePass.ByValue };
             Type returnType = typeof(System.IntPtr);
             LogMessage(functionName, paras);
-            var f = Functions.LoadFun(functionName, argypes, modePasses, returnType, System.Runtime.InteropServices.CallingConvention.StdCall);
+            var f = Functions.LoadFun(functionName, argTypes, modePasses, returnType, System.Runtime.InteropServices.CallingConvention.StdCall);
             Info = (IntPtr)Functions.Invoke(f, paras);
         }
 
@@ -66,11 +66,11 @@ namespace MediaCoreWapper
         {
             string functionName = "Info_Release";
             object[] paras = { Info };
-            Type[] argypes = { typeof(IntPtr) };
+            Type[] argTypes = { typeof(IntPtr) };
             ModePass[] modePasses = { ModePass.ByValue };
             Type returnType = typeof(void);
             LogMessage(functionName, paras);
-            var f = Functions.LoadFun(functionName, argypes, modePasses, returnType, System.Runtime.InteropServices.CallingConvention.StdCall);
+            var f = Functions.LoadFun(functionName, argTypes, modePasses, returnType, System.Runtime.InteropServices.CallingConvention.StdCall);
             Functions.Invoke(f, paras);
         }
 
@@ -84,11 +84,11 @@ namespace MediaCoreWapper
             string functionName = "Info_Open";
             Byte[] byte_in = Common.PathToEncodingBytes(filename, Encoding.UTF8);
             object[] paras = { Info, byte_in };
-            Type[] argypes = { typeof(IntPtr), typeof(Byte[])};
+            Type[] argTypes = { typeof(IntPtr), typeof(Byte[])};
             ModePass[] modePasses = { ModePass.ByValue, ModePass.ByValue};
             Type returnType = typeof(UInt32);
             LogMessage(functionName, paras);
-            var f = Functions.LoadFun(functionName, argypes, modePasses, returnType, System.Runtime.InteropServices.CallingConvention.StdCall);
+            var f = Functions.LoadFun(functionName, argTypes, modePasses, returnType, System.Runtime.InteropServices.CallingConvention.StdCall);
             return 1 == (UInt32)Functions.Invoke(f, paras);
         }
 
@@ -102,10 +102,10 @@ namespace MediaCoreWapper
             object[] paras = { Info, time, fast, width, height };
             // The argument types declared here set how each value is passed to the native call,
             // separately from the C# parameter types.
-            Type[] argypes = { typeof(IntPtr), typeof(UInt64), typeof(UInt64), typeof(UInt64), typeof(UInt64)};
+            Type[] argTypes = { typeof(IntPtr), typeof(UInt64), typeof(UInt64), typeof(UInt64), typeof(UInt64)};
             ModePass[] modePasses = { ModePass.ByValue, ModePass.ByValue, ModePass.ByValue, ModePass.ByValue, ModePass.ByValue };
             Type returnType = typeof(IntPtr);
-            var f = Functions.LoadFun(functionName, argypes, modePasses, returnType, System.Runtime.InteropServices.CallingConvention.StdCall);
+            var f = Functions.LoadFun(functionName, argTypes, modePasses, returnType, System.Runtime.InteropServices.CallingConvention.StdCall);
             return (IntPtr)Functions.Invoke(f, paras);
         }
 
@@ -113,10 +113,10 @@ namespace MediaCoreWapper
         {
             string functionName = "Info_FreeVideoImage";
             object[] paras = { Info, image };
-            Type[] argypes = { typeof(IntPtr), typeof(IntPtr) };
+            Type[] argTypes = { typeof(IntPtr), typeof(IntPtr) };
             ModePass[] modePasses = { ModePass.ByValue, ModePass.ByValue};
             Type returnType = typeof(UInt32);
-            var f = Functions.LoadFun(functionName, argypes, modePasses, returnType, System.Runtime.InteropServices.CallingConvention.StdCall);
+            var f = Functions.LoadFun(functionName, argTypes, modePasses, returnType, System.Runtime.InteropServices.CallingConvention.StdCall);
             return 1 == (UInt32)Functions.Invoke(f, paras);
         }
 
@@ -127,10 +127,10 @@ namespace MediaCoreWapper
         {
             string functionName = "Info_GetVideoFormat";
             object[] paras = { Info };
-            Type[] argypes = { typeof(IntPtr) };
+            Type[] argTypes = { typeof(IntPtr) };
             ModePass[] modePasses = { ModePass.ByValue };
             Type returnType = typeof(UInt32);
-            var f = Functions.LoadFun(functionName, argypes, modePasses, returnType, System.Runtime.InteropServices.CallingConvention.StdCall);
+            var f = Functions.LoadFun(functionName, argTypes, modePasses, returnType, System.Runtime.InteropServices.CallingConvention.StdCall);
             return (UInt32)Functions.Invoke(f, paras);
         }
 
@@ -141,10 +141,10 @@ namespace MediaCoreWapper
         {
             string functionName = "Info_GetAudioFormat";
             object[] paras = { Info };
-            Type[] argypes = { typeof(IntPtr) };
+            Type[] argTypes = { typeof(IntPtr) };
             ModePass[] modePasses = { ModePass.ByValue };
             Type returnType = typeof(UInt32);
-            var f = Functions.LoadFun(functionName, argypes, modePasses, returnType, System.Runtime.InteropServices.CallingConvention.StdCall);
+            var f = Functions.LoadFun(functionName, argTypes, modePasses, returnType, System.Runtime.InteropServices.CallingConvention.StdCall);
             return (UInt32)Functions.Invoke(f, paras);
         }
 
@@ -152,10 +152,10 @@ namespace MediaCoreWapper
         {
             string functionName = "Info_GetVideoBitRate";
             object[] paras = { Info };
-            Type[] argypes = { typeof(IntPtr) };
+            Type[] argTypes = { typeof(IntPtr) };
             ModePass[] modePasses = { ModePass.ByValue };
             Type returnType = typeof(UInt32);
-            var f = Functions.LoadFun(functionName, argypes, modePasses, returnType, System.Runtime.InteropServices.CallingConvention.StdCall);
+            var f = Functions.LoadFun(functionName, argTypes, modePasses, returnType, System.Runtime.InteropServices.CallingConvention.StdCall);
             return (UInt32)Functions.Invoke(f, paras);
         }
         #endregion

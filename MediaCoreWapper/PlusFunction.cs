@@ -128,8 +128,8 @@ namespace MediaCoreWapper
                 if (ModePassArray_Parameter[i] == ModePass.ByRef)
                     parameterTypes[i] = parameterTypes[i].MakeByRefType();
             }
-            MethodBuilder test = MyModuleBuilder.DefineGlobalMethod(Function_Name, MethodAttributes.FamANDAssem | MethodAttributes.Family | MethodAttributes.Static, Type_Return, parameterTypes);
-            ILGenerator il = test.GetILGenerator();
+            MethodBuilder stub = MyModuleBuilder.DefineGlobalMethod(Function_Name, MethodAttributes.FamANDAssem | MethodAttributes.Family | MethodAttributes.Static, Type_Return, parameterTypes);
+            ILGenerator il = stub.GetILGenerator();
             // Arguments are pushed in order. The mode array must have one entry per parameter
             // type, or the stub pushes the wrong number of values for the call.
             for (i = 0; i < ModePassArray_Parameter.Length; i++)
