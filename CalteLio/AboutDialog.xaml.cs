@@ -29,7 +29,6 @@ namespace CalteLio
 
         private void Window_Loaded(object sender, RoutedEventArgs e)
         {
-            UpdateManager instance = UpdateManager.GetInstance();
             Home_Link.Inlines.Clear();
 
             home_link = TSCommon.RC.Instance().GetHomeAddressForAboutShow();

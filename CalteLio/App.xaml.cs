@@ -52,7 +52,7 @@ namespace CalteLio
             //修改WebClient并发数
             ServicePointManager.DefaultConnectionLimit = 200;
 
-            LanguageHelper.GetInstance().LoadLanguageFile(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory + "Language"));
+            LanguageHelper.GetInstance().LoadLanguageFile(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Language"));
         }
 
         /// <summary>

@@ -85,24 +85,24 @@ namespace CalteLio
             if (cfg == null)
                 return;
 
-            String extend = "mp4";
+            String extension = "mp4";
 
             if ( cfg.FileSizeMode == 5 ) {
-                extend = "gif";
+                extension = "gif";
             } else if ( cfg.FileSizeMode == 1 ) {
                 // Mode 1 keeps the source file's own extension, without its leading dot and
                 // lower-cased below.
-                extend = Path.GetExtension( filename );
-                if ( extend.StartsWith(".") ) {
-                    extend = extend.Substring(1, extend.Length-1);
+                extension = Path.GetExtension( filename );
+                if ( extension.StartsWith(".") ) {
+                    extension = extension.Substring(1, extension.Length-1);
                 }
             }
 
-            extend = extend.ToLower();
+            extension = extension.ToLower();
             // IndexOf is a substring test on the comma list, so a fragment such as "mp" or "v"
             // also passes; an empty extension or one not in the list falls back to mp4.
-            if ( extend.Length == 0 || support_format.IndexOf(extend) == -1 ) {
-                extend = "mp4";
+            if ( extension.Length == 0 || support_format.IndexOf(extension) == -1 ) {
+                extension = "mp4";
             }
 
             Directory.CreateDirectory(cfg.OutputPath);
@@ -112,7 +112,7 @@ namespace CalteLio
             outfilename = cfg.OutputPath + "\\" +
                          Path.GetFileNameWithoutExtension(filename) + 
                         "(" + DateTime.Now.ToString("yyyyMMdd HHmmss") + " by CalteLio)." +
-                            extend;
+                            extension;
 
             if (File.Exists(outfilename)) {
                 return;
@@ -135,7 +135,7 @@ namespace CalteLio
             // Close_Btn_Click takes, so a close either comes first and stops the start, or asks.
             taskFactory.StartNew(delegate
             {
-                cutter = ICutterFactory.GetCutter(extend);
+                cutter = ICutterFactory.GetCutter(extension);
 
                 if (cfg.FileSizeMode == 5)
                 {
@@ -219,14 +219,12 @@ namespace CalteLio
 
                     UserOperationLog.LogMessage(UserOperationEx.USER_OPERATION_START_CUT, operationString);
 
-                    isConverting = true;
                     // The timer is started from the worker task; progress and completion are then
                     // read on the dispatcher in Timer_Tick.
                     timer.Start();
                 }
                 else
                 {
-                    isConverting = false;
                     System.Console.WriteLine("converter.Open failed!");
                     // The user is told, and the dialog closes, unless it is closing already.
                     DispatcherHelper.CheckBeginInvokeOnUI(() =>
@@ -307,10 +305,9 @@ namespace CalteLio
         }
 
         /// <summary>
-        /// Despite its name, this handler backs the Open Folder button and opens the output folder
-        /// in Explorer, quoted so paths with spaces work.
+        /// Opens the output folder in Explorer, quoted so paths with spaces work.
         /// </summary>
-        private void Cancel_Btn_Click(object sender, RoutedEventArgs e)
+        private void OpenFolder_Btn_Click(object sender, RoutedEventArgs e)
         {
             System.Diagnostics.Process.Start("explorer.exe ", "\"" + cfg.OutputPath + "\"");
         }

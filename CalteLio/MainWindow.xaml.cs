@@ -159,9 +159,9 @@ namespace CalteLio
                 if (isOpen)
                 {
                     TimeSpan totalTimeSpan = player.GetDuration();
-                    TimeSpan TimeSpan = TimeSpan.FromMinutes(cfg.Mode2_Minutes) + TimeSpan.FromSeconds(cfg.Mode2_Seconds);
+                    TimeSpan fixedLength = TimeSpan.FromMinutes(cfg.Mode2_Minutes) + TimeSpan.FromSeconds(cfg.Mode2_Seconds);
                     // If the video is no longer than the window, the window covers the whole bar.
-                    if (totalTimeSpan <= TimeSpan)
+                    if (totalTimeSpan <= fixedLength)
                     {
                         m_ProgressBar.BeginValue = 0;
                         m_ProgressBar.EndValue = 1;
@@ -172,7 +172,7 @@ namespace CalteLio
                         // The window is kept as a fraction of the video. For example, with a 30 s
                         // window on a 120 s video and begin at 0.2, end is 0.2 + 30000/120000 =
                         // 0.45.
-                        double end = begin + TimeSpan.TotalMilliseconds / totalTimeSpan.TotalMilliseconds;
+                        double end = begin + fixedLength.TotalMilliseconds / totalTimeSpan.TotalMilliseconds;
                         // An overflowing window is shifted left so that it ends at 1 and keeps its
                         // length. With begin 0.9 and length 0.25, end would be 1.15, so begin
                         // becomes 0.75 and end becomes 1.
@@ -302,15 +302,15 @@ namespace CalteLio
             {
                 Pause_Btn_Click(null, null);
             }
-            double TotalMillionSeconds = player.GetDuration().TotalMilliseconds;
-            TimeSpan time = TimeSpan.FromMilliseconds(TotalMillionSeconds * value);
+            double totalMilliseconds = player.GetDuration().TotalMilliseconds;
+            TimeSpan time = TimeSpan.FromMilliseconds(totalMilliseconds * value);
             m_ProgressBar.RightText = string.Format("{0:D2}:{1:D2}:{2:D2}.{3:D1}", (int)time.TotalHours, time.Minutes, time.Seconds, time.Milliseconds / 100);
             if (isSeek)
             {
                 player.Seek(time, isFastSeek);
                 player.UpdateVideoFrame();
                 // The playhead is shown at the end marker so the user sees the end frame.
-                m_ProgressBar.Value = time.TotalMilliseconds / TotalMillionSeconds;
+                m_ProgressBar.Value = time.TotalMilliseconds / totalMilliseconds;
                 m_PlayTime.Text = string.Format("{0:D2}:{1:D2}:{2:D2}", (int)time.TotalHours, time.Minutes, time.Seconds);
             }
             TimeSpan duration = TimeSpan.FromMilliseconds((m_ProgressBar.EndValue - m_ProgressBar.BeginValue) * player.GetDuration().TotalMilliseconds);
@@ -319,7 +319,7 @@ namespace CalteLio
             {
                 // After the end frame is shown, playback is moved back to begin, so the next Play
                 // starts at the clip start.
-                TimeSpan timeClick = TimeSpan.FromMilliseconds(TotalMillionSeconds * m_ProgressBar.BeginValue);
+                TimeSpan timeClick = TimeSpan.FromMilliseconds(totalMilliseconds * m_ProgressBar.BeginValue);
                 player.Seek(timeClick, isFastSeek);
             }
         }
@@ -466,7 +466,7 @@ namespace CalteLio
 
             OpenAndPlay();
         }
-        private void OpenFileBtn_Click1(object sender, MouseButtonEventArgs e)
+        private void StackPanel_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
             System.Windows.Forms.OpenFileDialog openfiledialog = new System.Windows.Forms.OpenFileDialog();
             openfiledialog.Filter = "MediaFile|" + supportFormatString;
@@ -779,9 +779,9 @@ namespace CalteLio
             // If the about dialog returns true, the update dialog opens next.
             if (dialog.DialogResult == true)
             {
-                UpdateDialog dialog1 = new UpdateDialog();
-                dialog1.Owner = this;
-                dialog1.ShowDialog();
+                UpdateDialog updateDialog = new UpdateDialog();
+                updateDialog.Owner = this;
+                updateDialog.ShowDialog();
             }
         }
         //更新按钮
@@ -869,9 +869,9 @@ namespace CalteLio
             if (!userManager.IsCurrentUserEffective())
             {
                 //非有效用户，显示免费试用界面
-                FreeTrialDialog dialog1 = new FreeTrialDialog();
-                dialog1.Owner = this;
-                if (dialog1.ShowDialog() == false)
+                FreeTrialDialog freeTrialDialog = new FreeTrialDialog();
+                freeTrialDialog.Owner = this;
+                if (freeTrialDialog.ShowDialog() == false)
                 {
                     return;
                 }
@@ -987,10 +987,10 @@ namespace CalteLio
         private void AllOwnedWindows(Window parent,Action<Window> action)
         {
             // Depth first: each owned window is visited before its own owned windows.
-            foreach (var window in parent.OwnedWindows)
+            foreach (Window window in parent.OwnedWindows)
             {
-                action((Window)window);
-                AllOwnedWindows((Window)window, action);
+                action(window);
+                AllOwnedWindows(window, action);
             }
         }
 
@@ -1142,9 +1142,9 @@ namespace CalteLio
             {
                 TimeSpan timeSpan = TimeSpan.FromMilliseconds(player.GetDuration().TotalMilliseconds * m_ProgressBar.Value);
                 m_PlayTime.Text = string.Format("{0:D2}:{1:D2}:{2:D2}", (int)timeSpan.TotalHours, timeSpan.Minutes, timeSpan.Seconds);
-                TimeSpan TotalTime2 = player.GetDuration();
-                if (TotalTime2.TotalMilliseconds <= 0) return;
-                if (timeSpan.TotalMilliseconds / TotalTime2.TotalMilliseconds < (0.0000001))
+                TimeSpan TotalTime = player.GetDuration();
+                if (TotalTime.TotalMilliseconds <= 0) return;
+                if (timeSpan.TotalMilliseconds / TotalTime.TotalMilliseconds < (0.0000001))
                 {
                     return;
                 }
@@ -1217,7 +1217,7 @@ namespace CalteLio
         {
         }
         //当在没有打开视频的时候增加右键菜单
-        private void m_PlayerDefaultBorder_MouseRightButtonDown(object sender, MouseButtonEventArgs e)
+        private void m_PlayerDefaultBorder_MouseRightButtonUp(object sender, MouseButtonEventArgs e)
         {
             // The header is read when the menu opens, so it follows the current language.
             m_OpenfileMenu.Header = CalteLio.Manager.LanguageHelper.GetInstance().GetString("string_mainwindow_openfile2");

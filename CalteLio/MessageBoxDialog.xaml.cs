@@ -2,16 +2,15 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using System.Windows.Markup;
 using CalteLio.Manager;
 using TSCommon;
 
 namespace CalteLio
 {
     /// <summary>
-    /// MessageBoxDialog.xaml µÄ¸´ÔÓ½»»¥Âß¼­
+    /// MessageBoxDialog.xaml 的交互逻辑
     /// </summary>
-    public partial class MessageBoxDialog : Window, IComponentConnector
+    public partial class MessageBoxDialog : Window
     {
         /// <summary>
         /// Replaced on every Show call, so it only ever refers to the most recently created dialog.
@@ -88,7 +87,7 @@ namespace CalteLio
         }
 
         /// <summary>
-        /// Show MsssageBox
+        /// Show MessageBox
         /// <para>auto show window</para>
         /// </summary>
         /// <param name="owner">null if owner is default</param>
@@ -144,7 +143,7 @@ namespace CalteLio
         }
 
         /// <summary>
-        /// Show MsssageBox and return the new created window
+        /// Show MessageBox and return the new created window
         /// <para>can custom more window properties</para>
         /// <para>(window set default button content)</para>
         /// </summary>

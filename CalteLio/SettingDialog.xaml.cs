@@ -66,7 +66,7 @@ namespace CalteLio
 
             
             // Item i shows the number i, so SelectedIndex is the minute or second value itself.
-            // That lets the config values be used directly as indexes, as on line 80.
+            // That lets the config values be used directly as indexes, as below.
             for (int i = 0; i < 60; i++)
             {
                 ComboBoxItem item = new ComboBoxItem();
@@ -101,7 +101,7 @@ namespace CalteLio
                 m_ScreenBorder.Visibility = Visibility.Visible;
             }
 
-            // The items run from 1 to 59, so a frame rate r sits at index r - 1. Line 182 reverses
+            // The items run from 1 to 59, so a frame rate r sits at index r - 1. OK_Btn_Click reverses
             // this with + 1.
             for(int i = 1; i < 60; i++)
             {
@@ -154,12 +154,12 @@ namespace CalteLio
         {
             if (true == m_Mode2RadioButton.IsChecked)
             {
-                int minis = m_MinutesComboBox.SelectedIndex;
+                int minutes = m_MinutesComboBox.SelectedIndex;
                 int second = m_SecondsComboBox.SelectedIndex;
 
                 // The clip length is compared in whole seconds. For example, 2 min 5 s gives 125,
                 // which is rejected for a 120-second video.
-                if ((minis * 60 + second) > VideoTotalSeconds)
+                if ((minutes * 60 + second) > VideoTotalSeconds)
                 {
                     // too long
                     MessageBoxDialog.Show( this,MessageDialogType.WarningWithOKTemplate , LanguageHelper.GetInstance().GetString("string_mainwindow_cut_too_long"), null, null);
@@ -219,13 +219,13 @@ namespace CalteLio
         /// Returns 1, the first radio button, when none is checked. It never returns 0, because
         /// index 0 is the label.
         /// </summary>
-        private int getSelectedIndex(StackPanel pannel)
+        private int getSelectedIndex(StackPanel panel)
         {
-            for (int i = 0; i < pannel.Children.Count; i++)
+            for (int i = 0; i < panel.Children.Count; i++)
             {
-                if (pannel.Children[i] is RadioButton)
+                if (panel.Children[i] is RadioButton)
                 {
-                    if (true == (pannel.Children[i] as RadioButton).IsChecked)
+                    if (true == (panel.Children[i] as RadioButton).IsChecked)
                     {
                         return i;
                     }
@@ -234,13 +234,13 @@ namespace CalteLio
             return 1;
         }
 
-        private int getSelectedIndex(Grid pannel)
+        private int getSelectedIndex(Grid panel)
         {
-            for (int i = 0; i < pannel.Children.Count; i++)
+            for (int i = 0; i < panel.Children.Count; i++)
             {
-                if (pannel.Children[i] is RadioButton)
+                if (panel.Children[i] is RadioButton)
                 {
-                    if (true == (pannel.Children[i] as RadioButton).IsChecked)
+                    if (true == (panel.Children[i] as RadioButton).IsChecked)
                     {
                         return i;
                     }
@@ -290,7 +290,7 @@ namespace CalteLio
             m_ScreenBorder.Visibility = Visibility.Visible;
         }
 
-        private void NumberOnlyPreviewKeyDown(object sender, TextCompositionEventArgs e)
+        private void NumberOnlyPreviewTextInput(object sender, TextCompositionEventArgs e)
         {
             // Cancels any typed text containing a character other than a digit, '.' or '-'. Pasted
             // text does not go through this event.
