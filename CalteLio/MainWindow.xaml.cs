@@ -541,8 +541,8 @@ namespace CalteLio
 
             // The handler is removed before it is added so it is registered once. The version
             // check runs off the UI thread.
-            UpdateManager.GetInstance().NewVersionEvent -= UpdateDialog_NewVersionEvent;
-            UpdateManager.GetInstance().NewVersionEvent += UpdateDialog_NewVersionEvent;
+            UpdateManager.GetInstance().NewVersionEvent -= UpdateManager_NewVersionEvent;
+            UpdateManager.GetInstance().NewVersionEvent += UpdateManager_NewVersionEvent;
             Task task = new Task(() =>
             {
                 //异步查新版本
@@ -585,10 +585,10 @@ namespace CalteLio
         }
 
         //新版本事件处理
-        private void UpdateDialog_NewVersionEvent(object sender, CalteLio.Manager.Version args)
+        private void UpdateManager_NewVersionEvent(object sender, CalteLio.Manager.Version args)
         {
             //先取消事件侦听
-            UpdateManager.GetInstance().NewVersionEvent -= UpdateDialog_NewVersionEvent;
+            UpdateManager.GetInstance().NewVersionEvent -= UpdateManager_NewVersionEvent;
             // The handler unsubscribes itself before anything else, so at most one update dialog
             // appears for each subscription. A null version means no update and shows nothing.
             if (args != null)
