@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Reflection;
 using System.Reflection.Emit;
+using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 
 namespace MediaCoreWapper
@@ -99,6 +100,9 @@ namespace MediaCoreWapper
         /// <param name="ModePassArray_Parameter">所加载的函数传参数方式</param>
         /// <param name="Type_Return">所加载的函数的返回值</param>
         /// <returns>返回加载过的函数</returns>
+        // One caller at a time: the module builder fields and the cache are shared, and GifWapper
+        // builds its stubs on the converting thread and on the one that reads the progress.
+        [MethodImpl(MethodImplOptions.Synchronized)]
         public MethodInfo LoadFun(String Function_Name, Type[] TypeArray_parameterType,
             ModePass[] ModePassArray_Parameter, Type Type_Return,
             CallingConvention call = CallingConvention.StdCall)

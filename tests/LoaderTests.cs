@@ -1,5 +1,8 @@
 using System;
 using System.IO;
+using System.Reflection;
+using System.Threading;
+using System.Threading.Tasks;
 using MediaCoreWapper;
 using Xunit;
 
@@ -61,6 +64,28 @@ namespace Tests
             functions.LoadDll(GifLibraryLoader.GetModule());
             e = Assert.Throws<Exception>(() => functions.LoadFun("Player_Create", new[] { typeof(uint) }, new[] { ModePass.ByValue }, typeof(IntPtr)));
             Assert.Contains("Player_Create", e.Message);
+        }
+
+        [Fact]
+        public void StubsBuiltOnTwoThreadsAtOnceAreEachTheirOwn()
+        {
+            // GifWapper builds video2gif on the worker while the dialog builds getcurprocess.
+            Media.Video();
+            for (int i = 0; i < 200; i++)
+            {
+                var functions = new PlusFunction();
+                functions.LoadDll(GifLibraryLoader.GetModule());
+                var start = new Barrier(2);
+                Func<string, Task<MethodInfo>> build = name => Task.Run(() =>
+                {
+                    start.SignalAndWait();
+                    return functions.LoadFun(name, new Type[0], new ModePass[0], typeof(int));
+                });
+                var stop = build("stopconver");
+                var progress = build("getcurprocess");
+                Assert.Equal("stopconver", stop.Result.Name);
+                Assert.Equal("getcurprocess", progress.Result.Name);
+            }
         }
 
         [Fact]
