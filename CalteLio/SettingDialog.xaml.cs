@@ -101,8 +101,8 @@ namespace CalteLio
                 m_ScreenBorder.Visibility = Visibility.Visible;
             }
 
-            // The items run from 1 to 59, so a frame rate r sits at index r - 1. OK_Btn_Click reverses
-            // this with + 1.
+            // The items run from 1 to 59, so a frame rate r sits at index r - 1. OK_Btn_Click
+            // reverses this with + 1.
             for(int i = 1; i < 60; i++)
             {
                 ComboBoxItem item = new ComboBoxItem();
